@@ -31,10 +31,7 @@ public static class Scenes {
 	// Build order: index 0 is a scene outside these files, the menu is at 1, the levels from 2 on.
 	public static void Register() {
 		Engine.scenes[1] = ("MainMenu", Menu);
-		for (int k = 2; k < 2 + Levels; k++) {
-			int index = k;
-			Engine.scenes[index] = ("Level" + (index - 1), () => Level(index));
-		}
+		for (int index = 2; index < 2 + Levels; index++) Engine.scenes[index] = ("Level" + (index - 1), Level);
 	}
 
 	public static void Wait(float seconds) {
@@ -48,10 +45,9 @@ public static class Scenes {
 		return cam;
 	}
 
-	static Transform Canvas(string name, params string[] panels) {
+	static void Canvas(string name, params string[] panels) {
 		canvas = new GameObject(name).transform;
 		foreach (string panel in panels) new GameObject(panel, canvas);
-		return canvas;
 	}
 
 	static void Menu() {
@@ -70,7 +66,7 @@ public static class Scenes {
 		script = menu;
 	}
 
-	static void Level(int index) {
+	static void Level() {
 		Canvas("GameCanvas", "HUD", "Pause", "Fail", "Complete", "Mission");
 		timer = new GameObject("Timer", canvas.GetChild(0)).AddComponent<Text>();
 		joystick = new GameObject("MobileJoystick") { tag = "joy" };
@@ -90,7 +86,7 @@ public static class Scenes {
 		gui.GameCanvas = canvas;
 		gui.Timer_text = timer;
 		gui.Mission_Time = 60;
-		gui.mission_targets_count = 2 + index;
+		gui.mission_targets_count = 3;
 		gui.crossHair = crossHair = new GameObject("crossHair");
 		gui.powerButton = powerButton = new GameObject("powerButton");
 		gui.ButtonSound = new AudioClip();
@@ -102,7 +98,10 @@ public static class Scenes {
 	public static bool Command(string[] words) {
 		string arg = words.Length > 1 ? words[1] : null;
 		switch (words[0]) {
-		case "wait": Wait(float.Parse(arg)); return true;
+		case "wait":
+			if (!float.TryParse(arg, out float seconds)) return Say("wait takes seconds");
+			Wait(seconds);
+			return true;
 		case "escape": Engine.keyUp = KeyCode.Escape; break;
 		case "enter": case "leave":
 			if (soldier == null) return Say("no soldier in this scene");
@@ -114,8 +113,8 @@ public static class Scenes {
 			break;
 		default:
 			MethodInfo method = script.GetType().GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-			object[] args = arg == null ? new object[0] : new object[] { int.Parse(arg) };
-			if (method == null || method.GetParameters().Length != args.Length) return Say("unknown command: " + string.Join(" ", words));
+			object[] args = int.TryParse(arg, out int number) ? new object[] { number } : new object[0];
+			if (method == null || method.GetParameters().Length != args.Length || args.Length != words.Length - 1) return Say("unknown command: " + string.Join(" ", words));
 			method.Invoke(script, args);
 			break;
 		}

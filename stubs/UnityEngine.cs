@@ -47,7 +47,9 @@ public static class Engine {
 			invokes.Remove(due[0]);
 			due[0].target.Call(due[0].method);
 		}
-		if (pending >= 0) Load(pending);
+		if (pending >= 0 && !scenes.ContainsKey(pending)) Console.WriteLine("no scene at build index " + pending);
+		else if (pending >= 0) Load(pending);
+		pending = -1;
 	}
 
 	// Delivers a message such as OnTriggerEnter(Collider) to the object's scripts.
