@@ -101,7 +101,7 @@ public class Component : Object {
 	public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
 	public void BroadcastMessage(string method, SendMessageOptions options) {
-		foreach (var b in gameObject.components.OfType<MonoBehaviour>().ToList()) b.Call(method);
+		Engine.Send(gameObject, method);
 		foreach (var child in transform.children) if (child.gameObject.activeSelf) child.BroadcastMessage(method, options);
 	}
 }
