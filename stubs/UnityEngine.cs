@@ -27,7 +27,6 @@ public static class Engine {
 
 	// Builds the scene (the builder sets the public fields, as a scene file would), then Awake, then Start.
 	public static void Load(int index) {
-		pending = -1;
 		objects.Clear();
 		invokes.Clear();
 		Application.loadedLevel = index;
@@ -47,9 +46,11 @@ public static class Engine {
 			invokes.Remove(due[0]);
 			due[0].target.Call(due[0].method);
 		}
-		if (pending >= 0 && !scenes.ContainsKey(pending)) Console.WriteLine("no scene at build index " + pending);
-		else if (pending >= 0) Load(pending);
+		if (pending < 0) return;
+		int index = pending;
 		pending = -1;
+		if (scenes.ContainsKey(index)) Load(index);
+		else Console.WriteLine("no scene at build index " + index);
 	}
 
 	// Delivers a message such as OnTriggerEnter(Collider) to the object's scripts.
