@@ -140,12 +140,12 @@ public class GUIController : MonoBehaviour {
 
 		// Time.time does not advance at timeScale 0, so pausing stops the countdown. Seconds are
 		// not zero-padded: 61 s shows "1:1".
+		start_Time = Time.time;
 		int remain_time = (int)(Mission_Time - start_Time);
 		int mins = remain_time / 60;
 		int sec  = remain_time % 60;
 		Timer_text.text = mins + ":" + sec;
 
-		start_Time = Time.time;
 
 		if(remain_time > 0 && mc == false && mf == false)
 		{

@@ -53,9 +53,7 @@ public class Petrolling : MonoBehaviour {
 		{
 	    transform.LookAt(WayPoints[waypoint_Number].position);		
 
-		transform.position = Vector3.MoveTowards(transform.position , target.position , Time.deltaTime * soldier_Speed);		
-		// Each call moves Time.deltaTime * soldier_Speed while calls arrive every 0.05 s, so the
-		// distance covered per second depends on frame time.
+		transform.position = Vector3.MoveTowards(transform.position , target.position , 0.05f * soldier_Speed);		
 		Invoke("MoveToTarget" , 0.05f);
 		}
 		else 
@@ -130,7 +128,7 @@ public class Petrolling : MonoBehaviour {
 		BroadcastMessage("Run" , SendMessageOptions.DontRequireReceiver);	
 	    transform.LookAt(target.position);		
 
-		transform.position = Vector3.MoveTowards(transform.position , target.position , Time.deltaTime * soldier_Speed * 2);		
+		transform.position = Vector3.MoveTowards(transform.position , target.position , 0.05f * soldier_Speed * 2);		
 		Invoke("MoveToFinalTarget" , 0.05f);
 		}
 		else 

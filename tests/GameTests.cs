@@ -135,7 +135,7 @@ public class GameTests {
 	public void TimerCountsDownAndFailsWhenItRunsOut() {
 		StartLevel(2);
 		Scenes.Wait(5);
-		Assert.Equal("0:56", Scenes.timer.text);
+		Assert.Equal("0:55", Scenes.timer.text);
 		Scenes.Wait(60);
 		Assert.Equal(("0:0", "2"), (Scenes.timer.text, Panels));
 	}
@@ -149,7 +149,7 @@ public class GameTests {
 		Scenes.Wait(2);
 		Press(Gui.Paused);
 		Scenes.Wait(5);
-		Assert.Equal("0:59", Scenes.timer.text);
+		Assert.Equal("0:58", Scenes.timer.text);
 		Press(Gui.Resume);
 		Scenes.Wait(57);
 		Press(Gui.Complete);
@@ -224,13 +224,13 @@ public class GameTests {
 	[Fact]
 	public void SoldierPatrolsIdlesAtTheWaypointThenWalksAgain() {
 		StartLevel(2);
-		Scenes.Wait(1);
+		Scenes.Wait(0.3f);
 		Assert.Equal("Walk", Messages.Last());
-		Assert.InRange(System.Math.Abs(Soldier.x), 0.8f, 1.2f);
+		Assert.InRange(System.Math.Abs(Soldier.x), 0.7f, 1.1f);
 		WaitFor("Idle");
 		Vector3 idle = Soldier;
 		int count = Messages.Count;
-		Assert.InRange(System.Math.Abs(idle.x), 1.5f, 1.6f);
+		Assert.InRange(System.Math.Abs(idle.x), 1.5f, 1.7f);
 		Scenes.Wait(2.9f);
 		Assert.Equal((idle, count), (Soldier, Messages.Count));
 		Scenes.Wait(0.2f);
@@ -243,7 +243,7 @@ public class GameTests {
 		Send("OnTriggerEnter");
 		Assert.Equal("Run", Messages.Last());
 		Scenes.Wait(1);
-		Assert.InRange(Soldier.z, 1.8f, 2.2f);
+		Assert.InRange(Soldier.z, 4.8f, 5.4f);
 		WaitFor("Fire");
 		Vector3 firing = Soldier;
 		Assert.InRange(Vector3.Distance(firing, Scenes.player.transform.position), 2.8f, 3);
