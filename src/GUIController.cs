@@ -22,8 +22,8 @@ public class GUIController : MonoBehaviour {
     public AudioClip BackgroundMusic;
 
     public static bool levelbool;
-    bool mc = false;
-    bool mf = false;
+    bool missionComplete = false;
+    bool missionFailed = false;
     public static bool touchCam;
 
     public GameObject powerButton;
@@ -147,13 +147,13 @@ public class GUIController : MonoBehaviour {
 		Timer_text.text = mins + ":" + sec;
 
 
-		if(remain_time > 0 && mc == false && mf == false)
+		if(remain_time > 0 && missionComplete == false && missionFailed == false)
 		{
 			
 		Invoke("CheckTime" ,1);
 		}
 
-		else if (mc == false && mf == false && GameCanvas.GetChild(0).gameObject.activeInHierarchy == true)
+		else if (missionComplete == false && missionFailed == false && GameCanvas.GetChild(0).gameObject.activeInHierarchy == true)
 		{
 
 		Failed();
@@ -189,7 +189,7 @@ public class GUIController : MonoBehaviour {
 
 	public void Failed()
 	{
-	mf = true;
+	missionFailed = true;
 
 	GameCanvas.GetChild(0).gameObject.SetActive(false);
 	// The 3 s delay runs on scaled time, which is still 1 here.
@@ -201,7 +201,7 @@ public class GUIController : MonoBehaviour {
 
 	public void Complete()
 	{
-	mc = true;
+	missionComplete = true;
 
     GameCanvas.GetChild(0).gameObject.SetActive(false);
 		// Stores the highest scene build index reached; MainMenu enables that many level buttons.
