@@ -17,7 +17,7 @@ public class GUIController : MonoBehaviour {
 
     
 
-    AudioSource adSource;
+    AudioSource audioSource;
     public AudioClip ButtonSound;
     public AudioClip BackgroundMusic;
 
@@ -31,13 +31,13 @@ public class GUIController : MonoBehaviour {
 	
 	void Awake()
 	{
-    adSource = Camera.main.gameObject.GetComponent<AudioSource>();
+    audioSource = Camera.main.gameObject.GetComponent<AudioSource>();
     if (PlayerPrefs.GetInt("sound") == 0)
     {
         AudioListener.volume = 1f;
-        adSource.clip = BackgroundMusic;
-        adSource.loop = true;
-        adSource.Play();
+        audioSource.clip = BackgroundMusic;
+        audioSource.loop = true;
+        audioSource.Play();
     }
     else
     {
@@ -262,6 +262,6 @@ public class GUIController : MonoBehaviour {
 
 	public void Button_Click_Sound()
 	{
-	adSource.PlayOneShot(ButtonSound , 1f);
+	audioSource.PlayOneShot(ButtonSound , 1f);
 	}
 }

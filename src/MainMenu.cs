@@ -19,14 +19,14 @@ public class MainMenu : MonoBehaviour {
 
 	public GameObject soundOff;
 
-	AudioSource adSource;
+	AudioSource audioSource;
     public AudioClip ButtonSound;
 
     public AudioClip BackgroundMusic;
 
 	void Awake()
 	{
-    adSource = Camera.main.gameObject.GetComponent<AudioSource>();
+    audioSource = Camera.main.gameObject.GetComponent<AudioSource>();
     if (PlayerPrefs.GetInt("sound") == 0)
     {
         AudioListener.volume = 1f;
@@ -41,9 +41,9 @@ public class MainMenu : MonoBehaviour {
         AudioListener.volume = 0f;
     }
 
-        adSource.clip = BackgroundMusic;
-        adSource.loop = true;
-        adSource.Play();
+        audioSource.clip = BackgroundMusic;
+        audioSource.loop = true;
+        audioSource.Play();
 		// Levels can leave timeScale at 0; without this reset the Invoke delays in this menu never
 		// fire.
 		Time.timeScale = 1;
@@ -198,6 +198,6 @@ public class MainMenu : MonoBehaviour {
 	public void Button_Click_Sound()
 	{
 	
-	adSource.PlayOneShot(ButtonSound , 1f);
+	audioSource.PlayOneShot(ButtonSound , 1f);
 	}
 }
