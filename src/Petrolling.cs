@@ -47,9 +47,9 @@ public class Petrolling : MonoBehaviour {
 
 	void MoveToTarget () {
 
-		float mindistance = Vector3.Distance(transform.position , target.position);
+		float distance = Vector3.Distance(transform.position , target.position);
 
-		if(mindistance > 1.5f)
+		if(distance > 1.5f)
 		{
 	    transform.LookAt(WayPoints[waypoint_Number].position);		
 
@@ -118,11 +118,11 @@ public class Petrolling : MonoBehaviour {
 
 	void MoveToFinalTarget()
 	{
-    float mindistance = Vector3.Distance(transform.position , target.position);
+    float distance = Vector3.Distance(transform.position , target.position);
 
 		// Within 3 units it stops advancing and fires about once a second while keeping the loop
 		// alive.
-		if(mindistance > 3)
+		if(distance > 3)
 		{
 				
 		BroadcastMessage("Run" , SendMessageOptions.DontRequireReceiver);	
